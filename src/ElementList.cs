@@ -26,7 +26,7 @@ namespace Cartographer {
         private StringFormat textFormat;
         private Bitmap buffer;
         private Graphics graphics;
-        private static readonly Size ImageSize;
+        private static readonly Size ImageSize = new Size(32, 32);
 
         public ElementList() {
             DrawMode = DrawMode.OwnerDrawFixed;

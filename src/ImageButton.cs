@@ -17,6 +17,11 @@ namespace Cartographer
 		private bool isDefault;
 		private Size textOffset;
 		private System.ComponentModel.Container components = null;
+
+		public ImageButton()
+		{
+			InitializeComponent();
+		}
 	
 		protected override void Dispose( bool disposing )
 		{
