@@ -259,7 +259,7 @@ namespace Cartographer
         {
             // Use the game's own icon when that style is chosen and one exists; otherwise
             // fall back to the configured shape.
-            Sprite gameIcon = MinimapConfig.IconStyle.Value == IconStyle.GameIcons ? GameIcons.Get(category) : null;
+            Sprite gameIcon = MinimapConfig.IconStyle.Value == IconStyle.Game ? GameIcons.Get(category) : null;
             bool usesGameIcon = gameIcon;
             float size = (cfg.Size.Value + (usesGameIcon ? MinimapConfig.GameIconSizeBonus.Value : 0f)) * iconScale;
             if (!usesGameIcon) gameIcon = IconSprites.Icon(cfg.Shape.Value);
