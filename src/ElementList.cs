@@ -29,10 +29,10 @@ namespace Cartographer {
         private static readonly Size ImageSize = new Size(32, 32);
 
         public ElementList() {
-            DrawMode = DrawMode.OwnerDrawFixed;
+            base.DrawMode = DrawMode.OwnerDrawFixed;
             // Row height is the image plus Padding above and below, so each picture fits with a
             // margin.
-            ItemHeight = ImageSize.Height + Padding * 2;
+            base.ItemHeight = ImageSize.Height + Padding * 2;
             ResizeRedraw = true;
 
             defaultBackColor = Color.Black;

@@ -203,9 +203,9 @@ namespace Cartographer
 		{
 			get
 			{
-				// CurrentRowIndex is -1 when there is no current row, for example with an empty
-				// catalogue.
-				if (dgMaps.CurrentRowIndex == -1) return null;
+				// There is no current row when CurrentRowIndex is -1, or, under Mono, when it is past
+				// the last row, for example with an empty catalogue.
+				if (dgMaps.CurrentRowIndex == -1 || dgMaps.CurrentRowIndex >= MapKeys.Maps.Count) return null;
 				return MapKeys.Maps[dgMaps.CurrentRowIndex];
 			}
 		}
