@@ -27,7 +27,7 @@ namespace Cartographer.Tests
         {
             public void Mouse(string step) => Ui.Call(this, "OnMouse" + step, step == "Enter" || step == "Leave" ? EventArgs.Empty : (object)new MouseEventArgs(MouseButtons.Left, 1, 40, 40, 0));
 
-            public Bitmap Paint()
+            public Bitmap Painted()
             {
                 var bitmap = new Bitmap(Width, Height);
                 using (Graphics g = Graphics.FromImage(bitmap)) OnPaint(new PaintEventArgs(g, ClientRectangle));
@@ -61,12 +61,12 @@ namespace Cartographer.Tests
             using (var button = new Button { NormalImage = Solid(Color.Red), OverImage = Solid(Color.Lime), PressedImage = Solid(Color.Blue), DisabledImage = Solid(Color.Gray) })
             {
                 Assert.Equal(new Size(32, 32), button.Size);
-                Assert.Equal(Color.Red.ToArgb(), button.Paint().GetPixel(16, 16).ToArgb());
+                Assert.Equal(Color.Red.ToArgb(), button.Painted().GetPixel(16, 16).ToArgb());
                 button.Mouse("Enter");
-                Assert.Equal(Color.Lime.ToArgb(), button.Paint().GetPixel(16, 16).ToArgb());
+                Assert.Equal(Color.Lime.ToArgb(), button.Painted().GetPixel(16, 16).ToArgb());
                 button.Mouse("Down");
                 Assert.Equal(ButtonState.Pressed, button.ButtonState);
-                Assert.Equal(Color.Blue.ToArgb(), button.Paint().GetPixel(16, 16).ToArgb());
+                Assert.Equal(Color.Blue.ToArgb(), button.Painted().GetPixel(16, 16).ToArgb());
                 button.Mouse("Up");
                 Assert.Equal(ButtonState.Normal, button.ButtonState);
 
@@ -76,7 +76,7 @@ namespace Cartographer.Tests
                 button.Enabled = false;
                 button.PerformClick();
                 Assert.Equal(1, clicks);
-                Assert.Equal(Color.Gray.ToArgb(), button.Paint().GetPixel(16, 16).ToArgb());
+                Assert.Equal(Color.Gray.ToArgb(), button.Painted().GetPixel(16, 16).ToArgb());
             }
         }
 
@@ -87,7 +87,7 @@ namespace Cartographer.Tests
             {
                 Func<Rectangle> caption = () =>
                 {
-                    Bitmap b = button.Paint();
+                    Bitmap b = button.Painted();
                     int left = 40, top = 40;
                     for (int x = 0; x < 40; x++) for (int y = 0; y < 40; y++)
                         if (b.GetPixel(x, y).ToArgb() == Color.Black.ToArgb()) { left = Math.Min(left, x); top = Math.Min(top, y); }
