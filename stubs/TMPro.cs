@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    public enum FontStyles { Normal = 0, Bold = 1 }
+    public enum FontStyles { Bold = 1 }
     public enum TextAlignmentOptions { Center = 514 }
 
     public class TextMeshProUGUI : Graphic
