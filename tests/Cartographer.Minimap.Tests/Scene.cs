@@ -27,9 +27,7 @@ namespace Cartographer.Tests
         protected readonly Camera SceneCam;
         protected readonly CharacterBody Player;
 
-        public Scene() : this(true) { }
-
-        protected Scene(bool optionsMenu)
+        public Scene()
         {
             Chainloader.PluginInfos.Clear();
             Addressables.Catalog.Clear();
@@ -37,7 +35,7 @@ namespace Cartographer.Tests
             LocalUserManager.localUsersList.Clear();
             PickupCatalog.pickupDefs.Clear();
             ((IDictionary)typeof(GameIcons).GetField("cache", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-            if (optionsMenu) Chainloader.PluginInfos["com.rune580.riskofoptions"] = new BepInEx.PluginInfo();
+            Chainloader.PluginInfos["com.rune580.riskofoptions"] = new BepInEx.PluginInfo();
 
             Plugin = New<CartographerPlugin>("Plugin", Vector3.zero);
             New<Run>("Run", Vector3.zero);
