@@ -71,6 +71,7 @@ namespace Cartographer {
         /// </summary>
         private void EnsureBuffer(Int32 Width, Int32 Height) {
             if(buffer == null || buffer.Width != Width || buffer.Height != Height) {
+                if(buffer != null) { graphics.Dispose(); buffer.Dispose(); }
                 buffer = new Bitmap(Width, Height);
                 graphics = Graphics.FromImage(buffer);
             }
@@ -121,6 +122,15 @@ namespace Cartographer {
             // The finished row is copied to the screen in one step, so partial drawing is never
             // visible.
             e.Graphics.DrawImage(buffer, e.Bounds);
+        }
+
+        protected override void Dispose(bool disposing) {
+            if(disposing) {
+                if(buffer != null) { graphics.Dispose(); buffer.Dispose(); }
+                defaultClassFont.Dispose(); defaultTitleFont.Dispose();
+                classBrush.Dispose(); titleBrush.Dispose(); penD.Dispose(); penL.Dispose(); textFormat.Dispose();
+            }
+            base.Dispose(disposing);
         }
 
         protected override void OnSizeChanged(EventArgs e) {

@@ -194,15 +194,23 @@ namespace Cartographer
 		private void cboCurrent_SelectedValueChanged(object sender, EventArgs e)
 		{
 			Element newElement = (Element)cboCurrent.SelectedValue;
+			// Nothing is selected when Current is not in the list: the current side is cleared.
+			if (newElement == null)
+			{
+				picCurrent.Image = null;
+				txtCurrent.Text = String.Empty;
+				return;
+			}
 			picCurrent.Image = newElement.Image;
 			txtCurrent.Text = newElement.Description;
 		}
 
 		private void btnOK_Click(object sender, EventArgs e)
 		{
-			// The entry changes only on OK. Cancel leaves Current as it was, whatever the combo
-			// showed.
-			elementEntry.Current = (Element)cboCurrent.SelectedValue;
+			// The entry changes only on OK with an element picked. Cancel leaves Current as it
+			// was, whatever the combo showed.
+			if (cboCurrent.SelectedValue != null)
+				elementEntry.Current = (Element)cboCurrent.SelectedValue;
 			DialogResult = DialogResult.OK;
 		}
 	}

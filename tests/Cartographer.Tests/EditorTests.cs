@@ -116,6 +116,12 @@ namespace Cartographer.Tests
 
                 Swap(ui, 2, 3);
                 Assert.Same(map.Elements[3], map.Entries[2].Current);
+
+                Element elsewhere = MapKeys.Maps[0].Elements[0];
+                map.Entries[0].Current = elsewhere;
+                Ui.Get<DataGrid>(ui, "dgMap").CurrentRowIndex = 0;
+                Ui.Answering(() => Ui.Call(ui, "dgMap_DoubleClick", ui, EventArgs.Empty), form => Ui.Get<Button>(form, "btnCancel").PerformClick());
+                Assert.Same(elsewhere, map.Entries[0].Current);
             }
         }
 

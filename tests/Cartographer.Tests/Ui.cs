@@ -30,6 +30,7 @@ namespace Cartographer.Tests
         {
             var before = Application.OpenForms.Cast<Form>().ToList();
             var seen = new List<Form>();
+            Exception failure = null;
             using (var timer = new Timer { Interval = 50 })
             {
                 var clock = System.Diagnostics.Stopwatch.StartNew();
@@ -43,12 +44,15 @@ namespace Cartographer.Tests
                     {
                         seen.Add(form);
                         if (seen.Count > answers.Length) { form.BeginInvoke(new Action(form.Close)); continue; }
-                        form.BeginInvoke(answers[seen.Count - 1], form);
+                        Action<Form> answer = answers[seen.Count - 1];
+                        // A failed assertion in an answer closes its window and fails the test.
+                        form.BeginInvoke(new Action(() => { try { answer(form); } catch (Exception error) { failure = failure ?? error; form.Close(); } }));
                     }
                 };
                 timer.Start();
                 action();
             }
+            if (failure != null) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
             Assert.True(seen.Count == answers.Length, $"{seen.Count} windows opened, {answers.Length} expected");
             return seen;
         }
