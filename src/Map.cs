@@ -41,12 +41,11 @@ namespace Cartographer
 		private void Load(XmlNode MapNode)
 		{
 			// Try to read the Title, FileName, and FileSize attributes
-			try { title = ((XmlNode)MapNode.Attributes["title"]).InnerText; } catch {}
-			// A missing attribute yields null, so the cast or InnerText throws and the catch keeps
-			// the default.
-			try { fileName = ((XmlNode)MapNode.Attributes["filename"]).InnerText; } catch {}
+			try { title = MapNode.Attributes["title"].InnerText; } catch {}
+			// A missing attribute yields null, so InnerText throws and the catch keeps the default.
+			try { fileName = MapNode.Attributes["filename"].InnerText; } catch {}
 			// Text that is not a number or is outside the int range leaves fileSize at 0.
-			try { fileSize = int.Parse(((XmlNode)MapNode.Attributes["filesize"]).InnerText); } catch {}
+			try { fileSize = int.Parse(MapNode.Attributes["filesize"].InnerText); } catch {}
 
 			// Read the child nodes
 			LoadElements(MapNode["elements"]);
