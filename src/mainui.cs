@@ -223,8 +223,7 @@ namespace Cartographer
 			}
 			catch (Exception ex)
 			{
-				string msg = Resources.Strings.DataLoadFailed;
-				msg = String.Format(msg,ex.Message);
+				string msg = String.Format(Resources.Strings.DataLoadFailed,ex.Message);
 				MessageBox.Show(msg,"Error",MessageBoxButtons.OK,MessageBoxIcon.Error);
 				return;
 			}
@@ -242,8 +241,7 @@ namespace Cartographer
 			
 			if (string.Compare(map.FileName,fileInfo.Name,true) != 0)
 			{
-				bool result = MessageBox.Show(this,Resources.Strings.FileNameMismatch,"Warning",MessageBoxButtons.YesNo) == DialogResult.Yes;
-				if (result == false)
+				if (MessageBox.Show(this,Resources.Strings.FileNameMismatch,"Warning",MessageBoxButtons.YesNo) != DialogResult.Yes)
 				{
 					return false;
 				}
@@ -253,8 +251,7 @@ namespace Cartographer
 			{
 				if (map.FileSize != fileInfo.Length)
 				{
-					bool result = MessageBox.Show(this,Resources.Strings.FileSizeMismatch,"Warning",MessageBoxButtons.YesNo) == DialogResult.Yes;
-					if (result == false)
+					if (MessageBox.Show(this,Resources.Strings.FileSizeMismatch,"Warning",MessageBoxButtons.YesNo) != DialogResult.Yes)
 					{
 						return false;
 					}
