@@ -5,7 +5,7 @@ using UnityEngine;
 namespace Cartographer
 {
     [BepInPlugin(PluginGUID, PluginName, PluginVersion)]
-    [BepInDependency("com.rune580.riskofoptions", BepInDependency.DependencyFlags.SoftDependency)]
+    [BepInDependency(RiskOfOptionsCompat.GUID, BepInDependency.DependencyFlags.SoftDependency)]
     public sealed class CartographerPlugin : BaseUnityPlugin
     {
         public const string PluginName = "Cartographer Minimap";
@@ -25,7 +25,7 @@ namespace Cartographer
 
             // Risk of Options is a soft dependency, so its compat code is only touched when the
             // plugin is actually loaded.
-            if (Chainloader.PluginInfos.ContainsKey("com.rune580.riskofoptions"))
+            if (Chainloader.PluginInfos.ContainsKey(RiskOfOptionsCompat.GUID))
             {
                 RiskOfOptionsCompat.Init();
             }
