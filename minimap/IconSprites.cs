@@ -127,9 +127,9 @@ namespace Cartographer
                     float coverage = Mathf.Max(fill, edge * 0.9f);
                     // Grey level is the share of coverage coming from the fill, so the outline
                     // band goes dark while the fill stays white.
-                    byte bg = (byte)(Mathf.Clamp01(coverage > 0f ? fill / Mathf.Max(coverage, 0.0001f) : 0f) * 255f);
+                    byte grey = (byte)(Mathf.Clamp01(coverage > 0f ? fill / Mathf.Max(coverage, 0.0001f) : 0f) * 255f);
 
-                    pixels[y * size + x] = new Color32(bg, bg, bg, (byte)(coverage * 255f));
+                    pixels[y * size + x] = new Color32(grey, grey, grey, (byte)(coverage * 255f));
                 }
             }
 

@@ -259,10 +259,10 @@ namespace Cartographer
         {
             // Use the game's own icon when that style is chosen and one exists; otherwise
             // fall back to the configured shape.
-            Sprite gameIcon = MinimapConfig.IconStyle.Value == IconStyle.Game ? GameIcons.Get(category) : null;
-            bool usesGameIcon = gameIcon;
+            Sprite sprite = MinimapConfig.IconStyle.Value == IconStyle.Game ? GameIcons.Get(category) : null;
+            bool usesGameIcon = sprite;
             float size = (cfg.Size.Value + (usesGameIcon ? MinimapConfig.GameIconSizeBonus.Value : 0f)) * iconScale;
-            if (!usesGameIcon) gameIcon = IconSprites.Icon(cfg.Shape.Value);
+            if (!usesGameIcon) sprite = IconSprites.Icon(cfg.Shape.Value);
 
             // World offset relative to the view center, flipped onto screen space:
             // +z is up the map, +x is to the right.
@@ -284,7 +284,7 @@ namespace Cartographer
             icon.Rect.anchoredPosition = pos;
             icon.Rect.sizeDelta = new Vector2(size, size);
             icon.Rect.localEulerAngles = new Vector3(0, 0, rotation ?? 0);
-            icon.Image.sprite = gameIcon;
+            icon.Image.sprite = sprite;
             icon.Image.color = color;
 
             // Height arrow, pointing up or down when the target is well above or below.
