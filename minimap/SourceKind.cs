@@ -1,7 +1,3 @@
-using BepInEx;
-using RoR2;
-using UnityEngine;
-
 namespace Cartographer;
 
 internal enum SourceKind
