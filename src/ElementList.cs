@@ -91,20 +91,20 @@ namespace Cartographer {
             graphics.Clear(selected ? selectionColor : BackColor);
 
             Rectangle imgRectL = new Rectangle(Padding, Padding, ImageSize.Width, ImageSize.Height);
-            Rectangle palRectL = new Rectangle(imgRectL.Right + Padding, imgRectL.Top, textWidth, classHeight);
+            Rectangle classRectL = new Rectangle(imgRectL.Right + Padding, imgRectL.Top, textWidth, classHeight);
             // The title fills the image height left under the class line and its gap, so it ends
             // level with the picture.
-            Rectangle txtRectL = new Rectangle(palRectL.X, palRectL.Bottom + Padding, textWidth, ImageSize.Height - (classHeight + Padding));
+            Rectangle txtRectL = new Rectangle(classRectL.X, classRectL.Bottom + Padding, textWidth, ImageSize.Height - (classHeight + Padding));
 
-            Rectangle imgRectR = new Rectangle(palRectL.Right + Padding * 2, imgRectL.Top, ImageSize.Width, ImageSize.Height);
-            Rectangle palRectR = new Rectangle(imgRectR.Right + Padding, imgRectR.Top, textWidth, classHeight);
-            Rectangle txtRectR = new Rectangle(palRectR.X, palRectR.Bottom + Padding, textWidth, txtRectL.Height);
+            Rectangle imgRectR = new Rectangle(classRectL.Right + Padding * 2, imgRectL.Top, ImageSize.Width, ImageSize.Height);
+            Rectangle classRectR = new Rectangle(imgRectR.Right + Padding, imgRectR.Top, textWidth, classHeight);
+            Rectangle txtRectR = new Rectangle(classRectR.X, classRectR.Bottom + Padding, textWidth, txtRectL.Height);
 
             graphics.DrawImage(entry.Original.Image, imgRectL);
             graphics.DrawImage(entry.Current.Image, imgRectR);
 
-            graphics.DrawString(entry.Original.Class.ToString(), classFont, classBrush, palRectL, textFormat);
-            graphics.DrawString(entry.Current.Class.ToString(), classFont, classBrush, palRectR, textFormat);
+            graphics.DrawString(entry.Original.Class.ToString(), classFont, classBrush, classRectL, textFormat);
+            graphics.DrawString(entry.Current.Class.ToString(), classFont, classBrush, classRectR, textFormat);
             graphics.DrawString(entry.Original.Title, titleFont, titleBrush, txtRectL, textFormat);
             graphics.DrawString(entry.Current.Title, titleFont, titleBrush, txtRectR, textFormat);
 
